@@ -1,5 +1,9 @@
 using UnityEngine;
 
+public delegate void SaveDelegate();
+public delegate void LoadDelegate();
+public delegate void ResetDelegate();
+
 /// <summary>
 /// Holds the save, load and reset callbacks that panels register in Awake, and runs them at startup
 /// and when the app pauses.

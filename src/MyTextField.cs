@@ -1,5 +1,8 @@
 using UnityEngine;
 
+public delegate void MyTextFieldCommitDelegate(MyTextField field);
+public delegate void MyTextFieldClickedDelegate(MyTextField field);
+
 /// <summary>
 /// Wraps a UITextField so taps open the app keypad instead of the system keyboard.
 /// </summary>

@@ -31,7 +31,7 @@ public class SettingsPanelUI : MonoBehaviour
 		precisionSwitch.Value = calculatorPanel.getCalculator().getDecimalFormat()/7f;
 		tfCY.Text = string.Format("{0:####0.#######}",calculatorPanel.getCalculator().CY);
 		tfPY.Text = string.Format("{0:####0.#######}",calculatorPanel.getCalculator().PY);
-		bgnSwitch.Value = calculatorPanel.getCalculator().PB;
+		bgnSwitch.Value = (float)calculatorPanel.getCalculator().PB;
 		bgnSwitch.AddInputDelegate(this.sliderDelegate);
 		rpnSwitch.AddInputDelegate(this.sliderDelegate);
 		soundSwitch.AddInputDelegate(this.sliderDelegate);
