@@ -252,7 +252,8 @@ public class CalculatorPanelUI : MonoBehaviour {
 			FileIO.getXmlVariable(settings,"NF",ref n);
 			calculator.setDecimalFormat(n);
 		}
-		// Runs even with no settings element, so PB always matches the slider after loading.
+		// The slider takes the loaded PB first, so PB and the slider agree after loading.
+		bgnControl.Value = (float)calculator.PB;
 		bgnChanged();
 		setLabels();
 	}

@@ -139,7 +139,8 @@ public class CashflowPanelUI : MonoBehaviour
 	{
 		XDocument xDocument  = XDocument.Load(FileIO.filePath);
 		XElement xSettings=FileIO.getOrCreateDescendent(xDocument,"cfSettings");
-		
+		// Emptied first, so deleted flows do not come back.
+		xSettings.RemoveNodes();
 		for(int i=1;i<this.list.Count;i++)
 		{
 			IUIListObject item=list.GetItem(i);

@@ -176,14 +176,15 @@ public class NPVScript : MonoBehaviour {
 	void saveFile(){
 		XDocument doc = XDocument.Load(FileIO.filePath);
 		
-		// Flows are stored as elements named "n" followed by the list index.
+		// Flows are stored as elements named "n" followed by the list index plus one, as loadFile
+		// reads them; the section is emptied first so deleted flows do not come back.
 		XElement mns = FileIO.getOrCreateDescendent(doc,"npvSettings");
-		
-		for(int i = 1; i < list.Count; i++)
+		mns.RemoveNodes();
+		for(int i = 0; i < list.Count; i++)
 		{
 			IUIListObject listObject = list.GetItem(i);
             Information info = (Information)listObject.Data;
-			FileIO.setXmlVariable(mns, "n"+i, info.vdouble);
+			FileIO.setXmlVariable(mns, "n"+(i+1), info.vdouble);
 		}
 		
 		doc.Save(FileIO.filePath);

@@ -77,8 +77,8 @@ public class SettingsPanelUI : MonoBehaviour
 	private void tfCYDelegate(MyTextField field) {
 		Debug.Log("Here is what they typed: " + field.Text);
 		double v = 1;
-		// TryParse sets v to 0 on failure, so the default of 1 is not kept for bad input.
-		double.TryParse(field.Text,out v);
+		// Text that does not parse keeps the default of 1.
+		if(!double.TryParse(field.Text,out v)) v = 1;
 		calculatorPanel.getCalculator().CY = v;
 	}
 
@@ -86,7 +86,7 @@ public class SettingsPanelUI : MonoBehaviour
 	private void tfPYDelegate(MyTextField field) {
 		Debug.Log("Here is what they typed: " + field.Text);
 		double v = 1;
-		double.TryParse(field.Text,out v);
+		if(!double.TryParse(field.Text,out v)) v = 1;
 		calculatorPanel.getCalculator().PY = v;
 	}
 	

@@ -193,12 +193,11 @@ public class STOPanelUI : MonoBehaviour
 	    XDocument document = XDocument.Load(FileIO.filePath);
 		XElement stoSettings = FileIO.getOrCreateDescendent(document, "stoSettings");
 
-		// Saves from the rows, not menulist, so values not yet turned into rows are not written;
-		// existing n-entries beyond Count are left untouched.
-		for (int i = 0 ; i < list.Count; ++i) {
-			IUIListObject item = list.GetItem(i);
-			Information info = (Information)item.Data;
-			FileIO.setXmlVariable(stoSettings,"n"+i,info.vdouble);
+		// Saves from menulist, which also holds the values not yet turned into rows; the section is
+		// emptied first, so deleted numbers do not come back.
+		stoSettings.RemoveNodes();
+		for (int i = 0 ; i < menulist.Count; ++i) {
+			FileIO.setXmlVariable(stoSettings,"n"+i,menulist[i]);
 		}
 		Debug.Log(document.ToString ());
 		document.Save(FileIO.filePath);
