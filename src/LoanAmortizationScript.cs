@@ -32,7 +32,13 @@ public class LoanAmortizationScript : MonoBehaviour {
 		}
 	}
 	public void Email(){
-		Application.OpenURL("mailto:?subject=Loan Amortization&body=<b>Text</b>%20goes%20here!");
+		// The body is the schedule as the panel shows it, one row a line.
+		string body = "Payment: "+paymentResult.Text+"\nTotal Interest: "+interestResult.Text+"\n";
+		for(int i = 0; i < list.Count; i++){
+			LoanListItem row = list.GetItem(i).gameObject.GetComponentInChildren<LoanListItem>();
+			body += row.period.Text+"  "+row.interest.Text+"  "+row.principal.Text+"  "+row.balance.Text+"\n";
+		}
+		Application.OpenURL("mailto:?subject=Loan Amortization&body="+System.Uri.EscapeDataString(body));
 	}
 	
 	public void ShowCompound(){
