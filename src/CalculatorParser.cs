@@ -280,7 +280,7 @@ public class CalculatorParser
 	public double calculatePVwithRate(double rate,double fv,double n)
 	{
 		if (rate==0) 
-			return -fv;
+			return fv;
     double irr = rate / 100.0;
     double power1 = Math.Pow(1+irr,-n);
     return power1*(fv);
