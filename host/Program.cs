@@ -10,7 +10,7 @@ using UnityEngine;
 public static class Program
 {
 	static Scene scene;
-	static Dictionary<GameObject, string> shown = new Dictionary<GameObject, string>();
+	static Dictionary<string, string> shown = new Dictionary<string, string>();
 
 	public static void Main()
 	{
@@ -89,16 +89,16 @@ public static class Program
 	static void Settle()
 	{
 		do Player.Frame(); while (Player.InvokePending);
-		Dictionary<GameObject, string> now = new Dictionary<GameObject, string>();
+		Dictionary<string, string> now = new Dictionary<string, string>();
 		foreach (GameObject o in All(scene.gui).Where(InView))
 		{
 			SpriteText label = o.GetComponent<SpriteText>();
 			UIControl control = o.GetComponent<UIControl>();
 			if (label == null && (control == null || control is UISlider)) continue;
-			now[o] = label != null ? label.Text : control.Text;
-			string before;
-			if (!shown.TryGetValue(o, out before) || before != now[o])
-				Console.WriteLine(PathOf(o) + ": " + now[o]);
+			string path = PathOf(o), before;
+			now[path] = label != null ? label.Text : control.Text;
+			if (!shown.TryGetValue(path, out before) || before != now[path])
+				Console.WriteLine(path + ": " + now[path].Replace("\n", "\\n"));
 		}
 		shown = now;
 	}
