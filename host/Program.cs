@@ -39,8 +39,8 @@ public static class Program
 		}
 		else if (words[0] == "drag" && words.Length > 2)
 		{
-			UISlider slider = Find(rest.Substring(0, rest.LastIndexOf(' '))).GetComponent<UISlider>();
-			slider.Drag(float.Parse(words.Last(), CultureInfo.InvariantCulture));
+			GameObject o = Find(rest.Substring(0, rest.LastIndexOf(' ')));
+			if (o != null) o.GetComponent<UISlider>().Drag(float.Parse(words.Last(), CultureInfo.InvariantCulture));
 		}
 		else if (words[0] == "open")
 		{
@@ -61,8 +61,8 @@ public static class Program
 	static void Tap(string path)
 	{
 		GameObject o = Find(path);
-		if (o == null) Console.WriteLine("no such control: " + path);
-		else if (o.GetComponent<UIButton>() != null) o.GetComponent<UIButton>().Tap();
+		if (o == null) return;
+		if (o.GetComponent<UIButton>() != null) o.GetComponent<UIButton>().Tap();
 		else if (o.GetComponent<UIStateToggleBtn>() != null) o.GetComponent<UIStateToggleBtn>().Tap();
 		else if (o.GetComponent<UITextField>() != null) o.GetComponent<UITextField>().Tap();
 		else o.GetComponent<UISlider>().Tap();
@@ -70,7 +70,8 @@ public static class Program
 
 	/// <summary>
 	/// The first control in view whose path ends with these names: the last is the control's own,
-	/// the others its ancestors' in order; a number also picks the list row at that index.
+	/// the others its ancestors' in order; a number also picks the list row at that index. None:
+	/// it says so.
 	/// </summary>
 	static GameObject Find(string path)
 	{
@@ -83,6 +84,7 @@ public static class Program
 				else if (at == o) break;
 			if (i < 0) return o;
 		}
+		Console.WriteLine("no such control: " + path);
 		return null;
 	}
 

@@ -65,7 +65,7 @@ public class Keyboard : MonoBehaviour {
 			if(entry.Length > 0) entry = entry.Substring(0, entry.Length-1);
 		} else if(key == "Sign"){
 			entry = entry.StartsWith("-") ? entry.Substring(1) : "-"+entry;
-		} else if(maxLength == 0 || entry.TrimStart('-').Length < maxLength){
+		} else if(maxLength == 0 || entry.Length < maxLength){
 			if(key != "Decimal"){
 				entry += key;
 			} else if(decimals && !entry.Contains(decimalSeparator)){
