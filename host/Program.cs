@@ -76,7 +76,7 @@ public static class Program
 	static GameObject Find(string path)
 	{
 		string[] names = path.Split('/');
-		foreach (GameObject o in All(scene.gui).Where(InView).Where(o => o.GetComponent<UIControl>() != null))
+		foreach (GameObject o in scene.gui.Tree().Where(InView).Where(o => o.GetComponent<UIControl>() != null))
 		{
 			int i = names.Length - 1;
 			for (GameObject at = o; at != null && i >= 0; at = Parent(at))
@@ -92,7 +92,7 @@ public static class Program
 	{
 		do Player.Frame(); while (Player.InvokePending);
 		Dictionary<string, string> now = new Dictionary<string, string>();
-		foreach (GameObject o in All(scene.gui).Where(InView))
+		foreach (GameObject o in scene.gui.Tree().Where(InView))
 		{
 			SpriteText label = o.GetComponent<SpriteText>();
 			UIControl control = o.GetComponent<UIControl>();
@@ -103,14 +103,6 @@ public static class Program
 				Console.WriteLine(path + ": " + now[path].Replace("\n", "\\n"));
 		}
 		shown = now;
-	}
-
-	static IEnumerable<GameObject> All(GameObject o)
-	{
-		yield return o;
-		for (int i = 0; i < o.transform.childCount; i++)
-			foreach (GameObject child in All(o.transform.GetChild(i).gameObject))
-				yield return child;
 	}
 
 	static GameObject Parent(GameObject o)

@@ -53,7 +53,8 @@ namespace UnityEngine
 			return component;
 		}
 
-		internal IEnumerable<GameObject> Tree()
+		/// <summary>The object and all below it, depth first: this stand-in's own, for host/.</summary>
+		public IEnumerable<GameObject> Tree()
 		{
 			yield return this;
 			foreach (Transform child in transform.children.ToList())
@@ -146,9 +147,5 @@ namespace UnityEngine
 				foreach (GameObject o in gameObject.Tree()) o.Refresh();
 			}
 		}
-
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index) { return children[index]; }
 	}
 }
