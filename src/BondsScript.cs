@@ -110,12 +110,13 @@ public class BondsScript : MonoBehaviour
         return iDiff;
 	}
 	/// <summary>
-	/// Example: 15 Jan to 14 Mar is 1 month, since the 14th falls before the 15th.
+	/// Whole months: the year difference times 12 plus the month difference, less one when the end
+	/// day falls before the start day. Example: 15 Jan to 14 Mar is 1 month, since the 14th falls before the 15th.
 	/// </summary>
 	int getMonths(DateTime startDate,DateTime endDate){
-		int years = getYears(startDate,endDate);
+		int years = endDate.Year-startDate.Year;
 		int num = years*12+(endDate.Month - startDate.Month);
-		if(endDate.Month!=startDate.Month && endDate.Day<startDate.Day) //if the day is the same then it is fine
+		if(endDate.Day<startDate.Day) //if the day is the same then it is fine
 			num--;
 		return num;
 	}

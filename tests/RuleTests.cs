@@ -120,5 +120,10 @@ public class BondRuleTests
 		Assert.Equal(new[] { "15 Apr 2031", "15 Aug 2033" }, new[] { "Settlement", "Maturity" }.Select(b => App.Last(output, "Bonds/" + b)));
 		Assert.Equal(new[] { "0.98", "1" }, App.Shown(output, "Bonds/Accrued").Skip(1));
 		Assert.Equal(new[] { "", "99.9903", "99.9902" }, App.Shown(output, "Bonds/Price"));
+		// A 30 / 360 coupon period across a year end: 15 Dec 2026 to 10 Mar 2027 is 2 x 30 + 23 days.
+		output = new App().Run("open Bonds", App.Enter("Bonds/Coupon", "5"), App.Enter("Bonds/Par", "100"), App.Enter("Bonds/Redemption", "100"),
+			App.Enter("Bonds/Yield", "6"), "Bonds/Settlement", App.PickDate(new DateTime(2027, 3, 10)), "Bonds/Maturity", App.PickDate(new DateTime(2031, 12, 15)),
+			"Bonds/Day Count", "Picker/Next", "Picker/Done", "Bonds/Solve Price");
+		Assert.Equal("1.15", App.Last(output, "Bonds/Accrued"));
 	}
 }
