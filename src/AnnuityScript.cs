@@ -104,12 +104,12 @@ public class AnnuityScript : MonoBehaviour {
 			divider = (1-System.Math.Pow((1+(grow/periods))/(1+(inty/periods)),periodsDouble))/((inty-grow)/periods);
 			red = annuity.doubleValue * divider;
 		} else {
-			divider = periodsDouble/(1+inty);
+			divider = periodsDouble/(1+inty/periods);
 			red = annuity.doubleValue * divider;
 		}
-		// Begin mode: payments come one period earlier, so every term is worth (1+rate) more.
+		// Begin mode: payments come one period earlier, so every term is worth (1+rate per period) more.
 		if(bgnSwitch.Value>0.5f){
-			red *= 1+inty;
+			red *= 1+inty/periods;
 		}
 		return red;
 	}
@@ -121,7 +121,7 @@ public class AnnuityScript : MonoBehaviour {
 		double proyecto = annuity.doubleValue;
 		// Begin mode is undone first so the end-of-period formula can be solved for the count.
 		if(bgnSwitch.Value>0.5f){
-			red = red/(1+inty);
+			red = red/(1+inty/getperiods());
 		}
 		double periods = getperiods();
 		double ene = 0.0;
@@ -130,7 +130,7 @@ public class AnnuityScript : MonoBehaviour {
 			// payment to cover.
 			ene = System.Math.Log(-red*((inty-grow)/periods)/proyecto+1)/System.Math.Log((1+(grow/periods))/(1+(inty/periods)));
 		} else {
-			ene = red / ( proyecto*(1+inty));
+			ene = red*(1+inty/periods)/proyecto;
 		}
 		return ene;
 	}
@@ -139,10 +139,10 @@ public class AnnuityScript : MonoBehaviour {
 		double inty = iy.doubleValue/100.0;
 		double grow = growth.doubleValue/100.0;
 		double red = pv.doubleValue;
-		// Present value is divided by (1+rate) in begin mode, reversing the scaling calculatePV
+		// Present value is divided by (1+rate per period) in begin mode, reversing the scaling calculatePV
 		// applies.
 		if(bgnSwitch.Value>0.5f){
-			red = red/(1+inty);
+			red = red/(1+inty/getperiods());
 		}
 		double periods = getperiods();
 		double periodsDouble = n.doubleValue;
@@ -153,7 +153,7 @@ public class AnnuityScript : MonoBehaviour {
 			ans = (1-System.Math.Pow((1+(grow/periods))/(1+(inty/periods)),periodsDouble))/((inty-grow)/periods);
 			annu = red/ans;
 		} else {
-			ans = periodsDouble/(1+inty);
+			ans = periodsDouble/(1+inty/periods);
 			annu = red / ans;
 		}
 		
@@ -166,9 +166,9 @@ public class AnnuityScript : MonoBehaviour {
 		double inty = iy.doubleValue/100.0;
 		double periods = getperiods();
 		double periodsDouble = n.doubleValue;
-		// Turns the annual rate into an equivalent per-period rate: 12% with 4 periods gives
-		// 1.12^(1/4)-1, about 2.87% a quarter.
-		inty = System.Math.Pow(inty+1,1/periods)-1;
+		// Turns the annual rate into the per-period rate calculatePV discounts at: 12% with 4 periods
+		// gives 3% a quarter.
+		inty = inty/periods;
 		double red = calculatePV();
 		double red2 = red * System.Math.Pow(inty+1,periodsDouble);
 		// Both pv and fv are rewritten, so calcPV and calcFV produce the same output.

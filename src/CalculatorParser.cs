@@ -393,9 +393,9 @@ public class CalculatorParser
 		if (decimalPlaces == decimalPositions) return;
 		decimalPlaces = decimalPositions;
 		
-		// This builds a pattern like "{0:#,##0.####}" with the culture's group separator. The
+		// This builds a pattern like "{0:#,##0.####}"; its "," prints the culture's group separator. The
 		// decimals are optional digits, so trailing zeros are not shown.
-		nfFormatting="{0:#"+culture.NumberFormat.NumberGroupSeparator+"##0.";
+		nfFormatting="{0:#,##0.";
 		for(int i=0;i<decimalPositions;i++)
 			nfFormatting+="#";
 		nfFormatting+="}";
@@ -407,7 +407,8 @@ public class CalculatorParser
 	}
 	
 	/// <summary>
-	/// If parsing fails, aux keeps NaN. Both buffers receive the formatted text.
+	/// If parsing fails, aux keeps NaN. _display receives the formatted text, _plaindisplay the same
+	/// number with "." and no group separators.
 	/// </summary>
 	public void setDisplay(string plain)
 	{
@@ -417,7 +418,7 @@ public class CalculatorParser
 		_display.Length=0;
 		_display.Append(aux_str);
 		_plaindisplay.Length=0;
-		_plaindisplay.Append(aux_str);
+		_plaindisplay.Append(String.Format(CultureInfo.InvariantCulture,nfFormatting,aux).Replace(",",string.Empty));
 	}
 	
 	public void setRPN(bool val)
@@ -549,7 +550,7 @@ public class CalculatorParser
 						}
 						else
 							setDisplay(_plaindisplay.ToString());
-						double.TryParse(_plaindisplay.ToString(),out numberInScreen);
+						double.TryParse(_plaindisplay.ToString(),NumberStyles.Float,CultureInfo.InvariantCulture,out numberInScreen);
 					}
 				}
 			}
@@ -611,7 +612,7 @@ public class CalculatorParser
 						// digits are added.
 						setDisplay(_plaindisplay.ToString());
 					}
-					double.TryParse(_plaindisplay.ToString(),out numberInScreen);
+					double.TryParse(_plaindisplay.ToString(),NumberStyles.Float,CultureInfo.InvariantCulture,out numberInScreen);
 				}
 			}
 		}
@@ -877,7 +878,7 @@ public class CalculatorParser
 						}
 						else
 							setDisplay(_plaindisplay.ToString());
-						double.TryParse(_plaindisplay.ToString(),out numberInScreen);
+						double.TryParse(_plaindisplay.ToString(),NumberStyles.Float,CultureInfo.InvariantCulture,out numberInScreen);
 					}
 				}
 			}
@@ -937,7 +938,7 @@ public class CalculatorParser
 						_plaindisplay.Append(character);
 						setDisplay(_plaindisplay.ToString());
 					}
-					double.TryParse(_plaindisplay.ToString(),out numberInScreen);
+					double.TryParse(_plaindisplay.ToString(),NumberStyles.Float,CultureInfo.InvariantCulture,out numberInScreen);
 				}
 			}
 		}

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Linq;
 using System.Xml.Linq;
 using System.IO;
+using System.Globalization;
 
 
 /// <summary>
@@ -54,14 +55,14 @@ public class FileIO{
 	
 	/// <summary>
 	/// An existing element is rewritten with at most seven decimals, for example 3.14159265 becomes
-	/// "3.1415927". A new element takes XElement's own conversion.
+	/// "3.1415927". A new element takes XElement's own conversion. Both write "." in any culture.
 	/// </summary>
 	public static void setXmlVariable(XElement mns, string name, double value){
 		XElement variable = mns.Element(name);
 		if(variable == null){
 			mns.Add(new XElement(name, value));
 		}else{
-			variable.Value = string.Format("{0:####0.#######}",value);
+			variable.Value = string.Format(CultureInfo.InvariantCulture,"{0:####0.#######}",value);
 		}
 	}
 	
@@ -91,7 +92,7 @@ public class FileIO{
 		if(mns.Element(name) == null){
 			return;
 		}
-		double.TryParse(mns.Element(name).Value, out value);
+		double.TryParse(mns.Element(name).Value, NumberStyles.Float|NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
 	}
 	
 	public static void getXmlVariable(XElement mns, string name, ref int value){

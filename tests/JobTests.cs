@@ -165,6 +165,15 @@ public class JobTests
 		Assert.Equal("346.75", App.Last(output, "Annuity/FV"));
 		Assert.Equal("100", App.Last(output, "Annuity/Annuity"));
 		Assert.Equal("3", App.Last(output, "Annuity/N"));
+		// Monthly, growth equal to the rate: each period discounts at 1 %, in begin mode too.
+		output = new App().Run("open Annuity", App.Enter("Annuity/IY", "12"), App.Enter("Annuity/Growth", "12"), App.Enter("Annuity/N", "12"),
+			App.Enter("Annuity/Annuity", "100"), "Annuity/Compounding", "Picker/Next", "Picker/Next", "Picker/Next", "Picker/Done", "Annuity/Solve PV",
+			App.Enter("Annuity/N", ""), "Annuity/Solve N", "Annuity/BGN", "Annuity/Solve PV", App.Enter("Annuity/Annuity", ""), "Annuity/Solve Annuity",
+			App.Enter("Annuity/N", ""), "Annuity/Solve N");
+		Assert.Equal(new[] { "1188.12", "1200" }, App.Shown(output, "Annuity/PV").Skip(1));
+		Assert.Equal(new[] { "1338.8", "1352.19" }, App.Shown(output, "Annuity/FV").Skip(1));
+		Assert.Equal(new[] { "", "12", "", "12", "", "12" }, App.Shown(output, "Annuity/N"));
+		Assert.Equal("100", App.Last(output, "Annuity/Annuity"));
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -13,8 +14,19 @@ public class ParserRuleTests
 	static string Keys(params string[] keys)
 	{
 		CalculatorParser parser = new CalculatorParser();
-		foreach (string key in keys) parser.parse(key == "." ? parser.displayDecimal() : key);
+		foreach (string key in keys)
+			if (key == "RPN") parser.setRPN(true);
+			else parser.parse(key == "." ? parser.displayDecimal() : key);
 		return parser.displayString();
+	}
+
+	/// <summary>Runs the check where the decimal separator is a comma and the group separator a dot.</summary>
+	static void Spanish(Action check)
+	{
+		CultureInfo before = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+		try { check(); }
+		finally { CultureInfo.CurrentCulture = before; }
 	}
 
 	[Fact]
@@ -26,6 +38,13 @@ public class ParserRuleTests
 		Assert.Equal("3", Keys("5", "+", "CE", "CE", "3", "="));
 		Assert.Equal("1.5", Keys("1", ".", "5", "0", "<-"));
 		Assert.Equal("ERROR", Keys("1", "/", "0", "="));
+		Spanish(() =>
+		{
+			Assert.Equal("-1.235,5", Keys("1", ".", "5", "+", "1", "2", "3", "4", "=", "+/-"));
+			Assert.Equal("2,5", Keys("1", ".", "5", "0", "<-", "+", "1", "="));
+			Assert.Equal("1.235,5", Keys("RPN", "1", ".", "5", "=", "1", "2", "3", "4", "+"));
+			Assert.Equal("2,5", Keys("RPN", "1", ".", "5", "0", "<-", "=", "1", "+"));
+		});
 	}
 
 	[Fact]
@@ -66,6 +85,14 @@ public class ParserRuleTests
 		section.Add(new XElement("bad", "x"));
 		FileIO.getXmlVariable(section, "bad", ref value);
 		Assert.Equal(0, value);
+		Spanish(() =>
+		{
+			FileIO.setXmlVariable(section, "c", 1.5);
+			FileIO.getXmlVariable(section, "c", ref value);
+			Assert.Equal(1.5, value);
+			FileIO.setXmlVariable(section, "c", 2.5);
+			Assert.Equal("2.5", section.Element("c").Value);
+		});
 	}
 }
 
