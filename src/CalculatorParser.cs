@@ -239,14 +239,14 @@ public class CalculatorParser
             // stop after 3 consecutive iterations without change
         			} while (triesN++ < HIGHBOUND && q < 3);
 
-        // WP3(SP3) converges if triesN is < HIGHBOUND
+        // converges if triesN is < HIGHBOUND
         if (triesN<HIGHBOUND) {
             lowGuess = rateGuess;
             converged = true;
         }
     } while (direction++ < NUMDIRECTIONS && !converged);
 
-    // WP3(SP3) Failed to Converge Result
+    // Failed to Converge Result
     if (!converged) 
     {
         return Double.NaN;
@@ -350,7 +350,7 @@ public class CalculatorParser
             // stop after 3 consecutive iterations without change
         								} while (triesN++ < HIGHBOUND && q < 3);
 
-        // SP3 converges if triesN is < HIGHBOUND
+        // converges if triesN is < HIGHBOUND
         if (triesN<HIGHBOUND) {
             lowGuess = rateGuess;
             converged = true;
@@ -718,14 +718,14 @@ public class CalculatorParser
 				}
 				else if(character=="e")
 				{
-					tnum=2.718281828459045;
+					tnum=Math.E;
 					numberInScreen=tnum;
 					setDisplay(tnum.ToString("F17"));
 					noPostfix=true;
 				}
 				else if(character==PIString)
 				{
-					tnum=3.141592653589793;
+					tnum=Math.PI;
 					numberInScreen=tnum;
 					setDisplay(tnum.ToString("F17"));
 					noPostfix=true;
@@ -1085,14 +1085,14 @@ public class CalculatorParser
 				}
 				else if(character=="e")
 				{
-					tnum=2.718281828459045;
+					tnum=Math.E;
 					numberInScreen=tnum;
 					setDisplay(tnum.ToString("F17"));
 					noPostfix=true;
 				}
 				else if(character==PIString)
 				{
-					tnum=3.141592653589793;
+					tnum=Math.PI;
 					numberInScreen=tnum;
 					setDisplay(tnum.ToString("F17"));
 					noPostfix=true;
