@@ -73,8 +73,8 @@ public class BondsScript : MonoBehaviour
 	public void calcFV(){
 		double cou = 0.0;
 		double pa = 0.0;
-		coupon.Text = string.Format("{0:####0.##}",cou);
-		par.Text = string.Format("{0:####0.##}",pa);
+		coupon.Text = string.Format(nf,cou);
+		par.Text = string.Format(nf,pa);
 	}
 	//months between payments
 	int getMonthsInPeriodTiming(){
@@ -91,8 +91,7 @@ public class BondsScript : MonoBehaviour
 	}
 	
 	double getCoupon(){
-		double c = par.doubleValue * coupon.doubleValue/100.0/getCompounding();
-		return c;
+		return par.doubleValue * coupon.doubleValue/100.0/getCompounding();
 	}
 	/// <summary>
 	/// Counts whole years; the year count drops by one while the end date's month and day come
@@ -193,7 +192,7 @@ public class BondsScript : MonoBehaviour
 		
 		// Fraction of the current period left until the next coupon; every discount exponent is
 		// shifted by it.
-		double lll = timeFactor / denominator;
+		double periodFraction = timeFactor / denominator;
 		
 		int periodNumber = 0;
 		double presentValue =0;
@@ -201,7 +200,7 @@ public class BondsScript : MonoBehaviour
 
 		// Each coupon date up to and including maturity is discounted by one more period.
 		while(tempDate.CompareTo(matdate)<=0){
-			presentValue += cpn / System.Math.Pow(1+yieldnp,periodNumber+lll);
+			presentValue += cpn / System.Math.Pow(1+yieldnp,periodNumber+periodFraction);
 			tempDate = addMonths(tempDate,monthsInPeriod);
 			periodNumber++;
 		}
@@ -209,7 +208,7 @@ public class BondsScript : MonoBehaviour
 		// The redemption is discounted at the last coupon's exponent, since the loop increments
 		// past it.
 		periodNumber--;
-		presentValue += redemption.doubleValue/System.Math.Pow(1+yieldnp,periodNumber+lll);
+		presentValue += redemption.doubleValue/System.Math.Pow(1+yieldnp,periodNumber+periodFraction);
 		
 		// Clean price: accrued interest is removed from the full present value.
 		return presentValue-accrued;
@@ -249,52 +248,52 @@ public class BondsScript : MonoBehaviour
 		// The search starts at the coupon rate and scans yields until the computed price matches
 		// the entered price.
 		double cpn = coupon.doubleValue;
-		double price_ = price.doubleValue;
+		double targetPrice = price.doubleValue;
 
-        double xfx = cpn;
-        int xii = 20000;
-        double Value1 = 0;
-        double Value2 = 0;
-        double spw = 0.0;
-        double Tot = 0.0;
-        double xyy = 0.0;
+        double yieldGuess = cpn;
+        int maxIterations = 20000;
+        double guessPrice = 0;
+        double lastPrice = 0;
+        double priceGap = 0.0;
+        double lastGap = 0.0;
+        double steadySteps = 0.0;
 		int attempts = 0;
 		
 		bool encontre = false;
 		
 		do {
-			xyy = 0.0;
-			xfx = cpn;
+			steadySteps = 0.0;
+			yieldGuess = cpn;
 			
 			// Step starts at half the coupon rate, or 1 for a zero coupon; it reverses and halves
 			// each time the price gap widens.
-			double xstep = xfx*0.5;
-			if(xstep==0) xstep = 1;
+			double step = yieldGuess*0.5;
+			if(step==0) step = 1;
 			
             int loopCtr = 0;
             do
 			{
-                xfx += xstep;
+                yieldGuess += step;
 
-                if (xfx != 0)
+                if (yieldGuess != 0)
 				{
-					Value1 =	calculateBondPrice(xfx,settleDate,maturityDate);
-                    spw = System.Math.Abs(Value1 - price_);
+					guessPrice =	calculateBondPrice(yieldGuess,settleDate,maturityDate);
+                    priceGap = System.Math.Abs(guessPrice - targetPrice);
 				}
                 if (loopCtr > 0)
 				{
-                    xyy++;
+                    steadySteps++;
                     // Convergence takes 3 steps in a row with the price change and the gap both
                     // within 1e-7.
-                    if (System.Math.Abs(Value1 - Value2) > .0000001 || spw > .0000001 ) { xyy = 0; }
-                    if (spw > Tot) { xstep *= -.5; }
+                    if (System.Math.Abs(guessPrice - lastPrice) > .0000001 || priceGap > .0000001 ) { steadySteps = 0; }
+                    if (priceGap > lastGap) { step *= -.5; }
 				}
-                Value2 = Value1;
-                Tot = spw;
-            } while ( loopCtr++ < xii && xyy < 3);
+                lastPrice = guessPrice;
+                lastGap = priceGap;
+            } while ( loopCtr++ < maxIterations && steadySteps < 3);
 			// Stopping before 20000 iterations means it converged; a retry starts over from the
 			// same values.
-			if(loopCtr<xii){
+			if(loopCtr<maxIterations){
 				encontre = true;
 			}
 			
@@ -306,7 +305,7 @@ public class BondsScript : MonoBehaviour
 			double accrued = getAccruedInterest(monthsInPeriod2,cpn2,issue2,settleDate);
 			if(accrued==0) accruedInterest.Text = "0"; else
 				accruedInterest.Text = string.Format(nf,accrued);
-			yield.Text = string.Format(nf,xfx);
+			yield.Text = string.Format(nf,yieldGuess);
 		}
 		else {
 			yield.Text = "Error";
