@@ -54,14 +54,14 @@ public class AnnuityScript : MonoBehaviour {
 		if(moving) return;
 		if( ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE||
 		    ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF){			
-				slider = ((UIScrollKnob)ptr.targetObj).GetSlider() as UISlider;
+				slider = ((UIScrollKnob)ptr.targetObj).GetSlider();
 				// A release snaps toward the nearer end; a tap, below, moves toward the far end,
 				// which toggles the switch.
 				direction = slider.Value>0.5f ? 0.1f : -0.1f;
 				moving = true;
 				Invoke("MoveSlider",0.02f);
 		} else if(ptr.evt == POINTER_INFO.INPUT_EVENT.TAP) {
-			slider = ((UIScrollKnob)ptr.targetObj).GetSlider() as UISlider;
+			slider = ((UIScrollKnob)ptr.targetObj).GetSlider();
 			direction = slider.Value>0.5f ? -0.1f : 0.1f;
 			moving = true;
 			Invoke("MoveSlider",0.1f);
@@ -92,7 +92,7 @@ public class AnnuityScript : MonoBehaviour {
 	double calculatePV(){
 		double inty = iy.doubleValue/100.0;
 		double grow = growth.doubleValue/100.0;
-		double red = 0.0;
+		double presentValue = 0.0;
 		double periods = getperiods();
 		double periodsDouble = n.doubleValue;
 		double divider = 0.0;
@@ -102,62 +102,62 @@ public class AnnuityScript : MonoBehaviour {
 			// Example: 10% rate, 5% growth, annual, 3 periods gives (1-(1.05/1.10)^3)/0.05, about
 			// 2.60 times the payment.
 			divider = (1-System.Math.Pow((1+(grow/periods))/(1+(inty/periods)),periodsDouble))/((inty-grow)/periods);
-			red = annuity.doubleValue * divider;
+			presentValue = annuity.doubleValue * divider;
 		} else {
 			divider = periodsDouble/(1+inty/periods);
-			red = annuity.doubleValue * divider;
+			presentValue = annuity.doubleValue * divider;
 		}
 		// Begin mode: payments come one period earlier, so every term is worth (1+rate per period) more.
 		if(bgnSwitch.Value>0.5f){
-			red *= 1+inty/periods;
+			presentValue *= 1+inty/periods;
 		}
-		return red;
+		return presentValue;
 	}
 	
 	double calculateN(){
 		double inty = iy.doubleValue/100.0;
 		double grow = growth.doubleValue/100.0;
-		double red = pv.doubleValue;
-		double proyecto = annuity.doubleValue;
+		double presentValue = pv.doubleValue;
+		double payment = annuity.doubleValue;
 		// Begin mode is undone first so the end-of-period formula can be solved for the count.
 		if(bgnSwitch.Value>0.5f){
-			red = red/(1+inty/getperiods());
+			presentValue = presentValue/(1+inty/getperiods());
 		}
 		double periods = getperiods();
-		double ene = 0.0;
+		double periodsDouble = 0.0;
 		if(grow!=inty){
 			// Log of a non-positive value gives NaN when the present value is too large for the
 			// payment to cover.
-			ene = System.Math.Log(-red*((inty-grow)/periods)/proyecto+1)/System.Math.Log((1+(grow/periods))/(1+(inty/periods)));
+			periodsDouble = System.Math.Log(-presentValue*((inty-grow)/periods)/payment+1)/System.Math.Log((1+(grow/periods))/(1+(inty/periods)));
 		} else {
-			ene = red*(1+inty/periods)/proyecto;
+			periodsDouble = presentValue*(1+inty/periods)/payment;
 		}
-		return ene;
+		return periodsDouble;
 	}
 	
 	double calculateAnnuity(){
 		double inty = iy.doubleValue/100.0;
 		double grow = growth.doubleValue/100.0;
-		double red = pv.doubleValue;
+		double presentValue = pv.doubleValue;
 		// Present value is divided by (1+rate per period) in begin mode, reversing the scaling calculatePV
 		// applies.
 		if(bgnSwitch.Value>0.5f){
-			red = red/(1+inty/getperiods());
+			presentValue = presentValue/(1+inty/getperiods());
 		}
 		double periods = getperiods();
 		double periodsDouble = n.doubleValue;
 		
-		double ans = 0.0;
-		double annu =0.0;
+		double divider = 0.0;
+		double payment =0.0;
 		if(grow!=inty){
-			ans = (1-System.Math.Pow((1+(grow/periods))/(1+(inty/periods)),periodsDouble))/((inty-grow)/periods);
-			annu = red/ans;
+			divider = (1-System.Math.Pow((1+(grow/periods))/(1+(inty/periods)),periodsDouble))/((inty-grow)/periods);
+			payment = presentValue/divider;
 		} else {
-			ans = periodsDouble/(1+inty/periods);
-			annu = red / ans;
+			divider = periodsDouble/(1+inty/periods);
+			payment = presentValue / divider;
 		}
 		
-		return annu;
+		return payment;
 	}
 	public void calcPV(){
 		calcFV();
@@ -169,11 +169,11 @@ public class AnnuityScript : MonoBehaviour {
 		// Turns the annual rate into the per-period rate calculatePV discounts at: 12% with 4 periods
 		// gives 3% a quarter.
 		inty = inty/periods;
-		double red = calculatePV();
-		double red2 = red * System.Math.Pow(inty+1,periodsDouble);
+		double presentValue = calculatePV();
+		double futureValue = presentValue * System.Math.Pow(inty+1,periodsDouble);
 		// Both pv and fv are rewritten, so calcPV and calcFV produce the same output.
-		pv.Text = string.Format("{0:####0.##}",red);
-		fv.Text = string.Format("{0:####0.##}",red2);
+		pv.Text = string.Format("{0:####0.##}",presentValue);
+		fv.Text = string.Format("{0:####0.##}",futureValue);
 	}
 	public void calcAnnuity(){
 		annuity.Text = string.Format("{0:####0.##}",calculateAnnuity());
