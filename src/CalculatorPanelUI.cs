@@ -271,7 +271,6 @@ public class CalculatorPanelUI : MonoBehaviour {
 		FileIO.setXmlVariable(settings,"CY",calculator.CY);
 		FileIO.setXmlVariable(settings,"PY",calculator.PY);
 		FileIO.setXmlVariable(settings,"PB",calculator.PB);
-		FileIO.setXmlVariable(settings,"PB",calculator.PB);
 		FileIO.setXmlVariable(settings,"NF",calculator.getDecimalFormat());
 		doc.Save(FileIO.filePath);
 	}

@@ -145,7 +145,7 @@ public class SettingsPanelUI : MonoBehaviour
 	public void resetAll(){
 
 		rpnSwitch.Value = 0;
-		precisionSwitch.Value = 4/(float)7;
+		precisionSwitch.Value = 4/7f;
 		decimals.Text = "4";
 		tfCY.Text = "1";
 		tfPY.Text = "1";
@@ -158,36 +158,36 @@ public class SettingsPanelUI : MonoBehaviour
 	
 	public void loadFile() {    
 	    XDocument document = XDocument.Load(FileIO.filePath);
-	    XElement stoSettings = document.Descendants("calculatorSettings").FirstOrDefault();
-		if (stoSettings != null)
+	    XElement settings = document.Descendants("calculatorSettings").FirstOrDefault();
+		if (settings != null)
 		{
 			// Defaults apply when a key is absent: sound and save on, quit off. Only these three
 			// settings are loaded from the file.
-			bool sound = true;
-			FileIO.getXmlVariable(stoSettings,"Sound",ref sound);
-			ApplicationManager.SoundEnabled = sound;
-			soundSwitch.Value = (sound ? 1 : 0);
+			bool value = true;
+			FileIO.getXmlVariable(settings,"Sound",ref value);
+			ApplicationManager.SoundEnabled = value;
+			soundSwitch.Value = (value ? 1 : 0);
 			
-			sound = true;
-			FileIO.getXmlVariable(stoSettings,"Save",ref sound);
-			ApplicationManager.SaveOnExit = sound;
-			saveSwitch.Value = (sound ? 1 : 0);
+			value = true;
+			FileIO.getXmlVariable(settings,"Save",ref value);
+			ApplicationManager.SaveOnExit = value;
+			saveSwitch.Value = (value ? 1 : 0);
 			
-			sound = false;
-			FileIO.getXmlVariable(stoSettings,"Quit",ref sound);
-			ApplicationManager.QuitOnExit = sound;
-			quitSwitch.Value = (sound ? 1 : 0);
+			value = false;
+			FileIO.getXmlVariable(settings,"Quit",ref value);
+			ApplicationManager.QuitOnExit = value;
+			quitSwitch.Value = (value ? 1 : 0);
 		}
 	}
 
 	void saveFile () {
 	    XDocument document = XDocument.Load(FileIO.filePath);
-		XElement stoSettings = FileIO.getOrCreateDescendent(document, "calculatorSettings");
+		XElement settings = FileIO.getOrCreateDescendent(document, "calculatorSettings");
 		
 
-		FileIO.setXmlVariable(stoSettings,"Sound",(soundSwitch.Value > .5f));
-		FileIO.setXmlVariable(stoSettings,"Save",(saveSwitch.Value > .5f));
-		FileIO.setXmlVariable(stoSettings,"Quit",(quitSwitch.Value > .5f));
+		FileIO.setXmlVariable(settings,"Sound",(soundSwitch.Value > .5f));
+		FileIO.setXmlVariable(settings,"Save",(saveSwitch.Value > .5f));
+		FileIO.setXmlVariable(settings,"Quit",(quitSwitch.Value > .5f));
 		document.Save(FileIO.filePath);
 	}
 
