@@ -56,9 +56,9 @@ public class LoanAmortizationScript : MonoBehaviour {
 	/// schedule.
 	/// </summary>
 	private void Calculate(){
-		double PV = amountText.doubleValue;
+		double balance = amountText.doubleValue;
 		// The amount is passed negated so the payment comes back as a positive inflow.
-		calculator.PV = -PV;
+		calculator.PV = -balance;
 		calculator.IY = rateText.doubleValue;
 		calculator.PY = paymentsText.doubleValue;
 		// Compounding text that is not recognised falls back to annual.
@@ -86,22 +86,20 @@ public class LoanAmortizationScript : MonoBehaviour {
 		for(int i = 0; i < calculator.N; i++){
 			// Interest is rounded to cents through a format and parse, so the totals match the
 			// cents shown. For example, a balance of 1000 at 1% per period gives 10.00.
-			double interest = effectiveIR * PV;
-			string temp = string.Format("{0:####0.##}", interest);
-			interest = double.Parse(temp);
+			double interest = effectiveIR * balance;
+			interest = double.Parse(string.Format("{0:####0.##}", interest));
 			interestTotal += interest;
 			
 			// The last period pays off whatever balance is left, which absorbs rounding drift so
 			// the closing balance is 0.
 			if(i == calculator.N - 1){
-				principal = PV;
+				principal = balance;
 			}else{
 				principal = payment - interest;
 			}
-			PV -= principal;
-			temp = string.Format("{0:####0.##}", PV);
-			PV = double.Parse(temp);
-			AddCF(i+1, interest, principal, PV);
+			balance -= principal;
+			balance = double.Parse(string.Format("{0:####0.##}", balance));
+			AddCF(i+1, interest, principal, balance);
 		}
 		interestResult.Text = "$ "+ string.Format("{0:####0.##}", interestTotal);
 	}
