@@ -57,28 +57,28 @@ public class FileIO{
 	/// An existing element is rewritten with at most seven decimals, for example 3.14159265 becomes
 	/// "3.1415927". A new element takes XElement's own conversion. Both write "." in any culture.
 	/// </summary>
-	public static void setXmlVariable(XElement mns, string name, double value){
-		XElement variable = mns.Element(name);
+	public static void setXmlVariable(XElement section, string name, double value){
+		XElement variable = section.Element(name);
 		if(variable == null){
-			mns.Add(new XElement(name, value));
+			section.Add(new XElement(name, value));
 		}else{
 			variable.Value = string.Format(CultureInfo.InvariantCulture,"{0:####0.#######}",value);
 		}
 	}
 	
-	public static void setXmlVariable(XElement mns, string name, int value){
-		XElement variable = mns.Element(name);
+	public static void setXmlVariable(XElement section, string name, int value){
+		XElement variable = section.Element(name);
 		if(variable == null){
-			mns.Add(new XElement(name, value));
+			section.Add(new XElement(name, value));
 		}else{
 			variable.Value = value.ToString();
 		}
 	}
 	
-	public static void setXmlVariable(XElement mns, string name, bool value){
-		XElement variable = mns.Element(name);
+	public static void setXmlVariable(XElement section, string name, bool value){
+		XElement variable = section.Element(name);
 		if(variable == null){
-			mns.Add(new XElement(name, value));
+			section.Add(new XElement(name, value));
 		}else{
 			variable.Value = value.ToString();
 		}
@@ -88,24 +88,24 @@ public class FileIO{
 	/// A missing element leaves value untouched. Text that does not parse sets it to 0, because
 	/// TryParse zeroes its out argument.
 	/// </summary>
-	public static void getXmlVariable(XElement mns, string name, ref double value){
-		if(mns.Element(name) == null){
+	public static void getXmlVariable(XElement section, string name, ref double value){
+		if(section.Element(name) == null){
 			return;
 		}
-		double.TryParse(mns.Element(name).Value, NumberStyles.Float|NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
+		double.TryParse(section.Element(name).Value, NumberStyles.Float|NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
 	}
 	
-	public static void getXmlVariable(XElement mns, string name, ref int value){
-		if(mns.Element(name) == null){
+	public static void getXmlVariable(XElement section, string name, ref int value){
+		if(section.Element(name) == null){
 			return;
 		}
-		int.TryParse(mns.Element(name).Value, out value);
+		int.TryParse(section.Element(name).Value, out value);
 	}
 	
-	public static void getXmlVariable(XElement mns, string name, ref bool value){
-		if(mns.Element(name) == null){
+	public static void getXmlVariable(XElement section, string name, ref bool value){
+		if(section.Element(name) == null){
 			return;
 		}
-		bool.TryParse(mns.Element(name).Value, out value);
+		bool.TryParse(section.Element(name).Value, out value);
 	}
 }

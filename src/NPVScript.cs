@@ -160,12 +160,12 @@ public class NPVScript : MonoBehaviour {
 	public void loadFile(){
 		XDocument doc = XDocument.Load(FileIO.filePath);
 		
-		XElement mns = doc.Descendants("npvSettings").FirstOrDefault();
-		if(mns != null){
-			int count = mns.Elements().Count();
+		XElement section = doc.Descendants("npvSettings").FirstOrDefault();
+		if(section != null){
+			int count = section.Elements().Count();
 			for (int i = 1; i < count + 1; i++) {
 				double value = 0;
-				FileIO.getXmlVariable(mns, "n"+i, ref value);
+				FileIO.getXmlVariable(section, "n"+i, ref value);
 				AddCF(value);
 			}
 		}
@@ -178,13 +178,13 @@ public class NPVScript : MonoBehaviour {
 		
 		// Flows are stored as elements named "n" followed by the list index plus one, as loadFile
 		// reads them; the section is emptied first so deleted flows do not come back.
-		XElement mns = FileIO.getOrCreateDescendent(doc,"npvSettings");
-		mns.RemoveNodes();
+		XElement section = FileIO.getOrCreateDescendent(doc,"npvSettings");
+		section.RemoveNodes();
 		for(int i = 0; i < list.Count; i++)
 		{
 			IUIListObject listObject = list.GetItem(i);
             Information info = (Information)listObject.Data;
-			FileIO.setXmlVariable(mns, "n"+(i+1), info.vdouble);
+			FileIO.setXmlVariable(section, "n"+(i+1), info.vdouble);
 		}
 		
 		doc.Save(FileIO.filePath);
