@@ -119,11 +119,11 @@ public class AnnuityScript : MonoBehaviour {
 		double grow = growth.doubleValue/100.0;
 		double presentValue = pv.doubleValue;
 		double payment = annuity.doubleValue;
+		double periods = getperiods();
 		// Begin mode is undone first so the end-of-period formula can be solved for the count.
 		if(bgnSwitch.Value>0.5f){
-			presentValue = presentValue/(1+inty/getperiods());
+			presentValue = presentValue/(1+inty/periods);
 		}
-		double periods = getperiods();
 		double periodsDouble = 0.0;
 		if(grow!=inty){
 			// Log of a non-positive value gives NaN when the present value is too large for the
@@ -139,12 +139,12 @@ public class AnnuityScript : MonoBehaviour {
 		double inty = iy.doubleValue/100.0;
 		double grow = growth.doubleValue/100.0;
 		double presentValue = pv.doubleValue;
+		double periods = getperiods();
 		// Present value is divided by (1+rate per period) in begin mode, reversing the scaling calculatePV
 		// applies.
 		if(bgnSwitch.Value>0.5f){
-			presentValue = presentValue/(1+inty/getperiods());
+			presentValue = presentValue/(1+inty/periods);
 		}
-		double periods = getperiods();
 		double periodsDouble = n.doubleValue;
 		
 		double divider = 0.0;
